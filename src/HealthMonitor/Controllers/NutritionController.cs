@@ -10,7 +10,6 @@ using System;
 using HealthMonitor.Models.Nutrition;
 using System.Collections.Generic;
 using System.Linq;
-using HealthMonitor.Models.Physical;
 
 namespace HealthMonitor.Controllers
 {
