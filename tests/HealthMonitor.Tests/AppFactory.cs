@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using HealthMonitor.Models;
@@ -37,6 +38,9 @@ namespace HealthMonitor.Tests
             response.EnsureSuccessStatusCode();
             return (client, Db(db => db.Users.Single(x => x.Email == email).Id));
         }
+
+        public static Task<HttpResponseMessage> PostAsync(HttpClient client, string url, string form) =>
+            client.PostAsync(url, new StringContent(form, Encoding.UTF8, "application/x-www-form-urlencoded"));
 
         public T Db<T>(Func<ApplicationDbContext, T> query)
         {
