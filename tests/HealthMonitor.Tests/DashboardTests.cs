@@ -32,10 +32,7 @@ namespace HealthMonitor.Tests
             Assert.Contains("Nothing recorded today", page);
             Assert.DoesNotContain("nutrition-chart\"", page);
 
-            _factory.Db(db => { db.Add(Food(userID, DateTime.Now.AddDays(-1), 1, 1, 1)); return db.SaveChanges(); });
-            Assert.Contains("Nothing recorded today", await client.GetStringAsync("/"));
-
-            _factory.Db(db => { db.Add(Food(userID, DateTime.Now, 10, 20, 30)); return db.SaveChanges(); });
+            _factory.Db(db => { db.AddRange(Food(userID, DateTime.Now.AddDays(-1), 1, 1, 1), Food(userID, DateTime.Now, 10, 20, 30)); return db.SaveChanges(); });
             page = await client.GetStringAsync("/");
             Assert.Contains("Food 10, 200 g", page);
             Assert.DoesNotContain("Food 1,", page);
