@@ -58,10 +58,11 @@ namespace HealthMonitor.Tests
             var id = Readings(userID).Single().DiagnosticsHistoryID;
 
             var (other, _) = await _factory.RegisterAsync();
-            Assert.Equal(HttpStatusCode.NotFound, (await other.GetAsync("/Health/HealthDelete/" + id)).StatusCode);
+            Assert.Equal(HttpStatusCode.NotFound, (await AppFactory.PostAsync(other, "/Health/HealthDelete/" + id, "")).StatusCode);
+            Assert.Equal(HttpStatusCode.MethodNotAllowed, (await client.GetAsync("/Health/HealthDelete/" + id)).StatusCode);
             Assert.Single(Readings(userID));
 
-            var response = await client.GetAsync("/Health/HealthDelete/" + id);
+            var response = await AppFactory.PostAsync(client, "/Health/HealthDelete/" + id, "");
             Assert.EndsWith("/Health?IsHistory=True", response.RequestMessage.RequestUri.ToString());
             Assert.Empty(Readings(userID));
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Net;
 using System.Threading.Tasks;
 using HealthMonitor.Models.Nutrition;
 using Xunit;
@@ -83,7 +84,13 @@ namespace HealthMonitor.Tests
             Assert.Contains("250 g", page);
             Assert.Contains("protein 12 g", page);
 
-            var response = await client.GetAsync("/Nutrition/NutritionDelete/" + id);
+            var (other, _) = await _factory.RegisterAsync();
+            Assert.Equal(HttpStatusCode.NotFound, (await other.GetAsync("/Nutrition/NutritionDetail/" + id)).StatusCode);
+            Assert.Equal(HttpStatusCode.NotFound, (await AppFactory.PostAsync(other, "/Nutrition/NutritionDelete/" + id, "")).StatusCode);
+            Assert.Equal(HttpStatusCode.MethodNotAllowed, (await client.GetAsync("/Nutrition/NutritionDelete/" + id)).StatusCode);
+            Assert.Single(Entries(userID));
+
+            var response = await AppFactory.PostAsync(client, "/Nutrition/NutritionDelete/" + id, "");
             Assert.EndsWith("/Nutrition?IsHistory=True", response.RequestMessage.RequestUri.ToString());
             Assert.Empty(Entries(userID));
         }

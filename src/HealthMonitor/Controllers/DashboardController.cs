@@ -81,6 +81,8 @@ namespace HealthMonitor.Controllers
                 totalCarbs += (element.Carbohydrates / 100) * element.Weight;
             }
             double totalCalories = totalProtein + totalFats + totalCarbs;
+            if (totalCalories == 0)
+                totalCalories = 1; //Nothing eaten today: every share is 0
 
             int proteinPercentage = (int)System.Math.Round((totalProtein / totalCalories) * 100);
             int carbPercentage = (int)System.Math.Round((totalCarbs / totalCalories) * 100);

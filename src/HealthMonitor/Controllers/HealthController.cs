@@ -146,6 +146,7 @@ namespace HealthMonitor.Controllers
         }
 
         [Authorize]
+        [HttpPost]
         public async Task<IActionResult> HealthDelete(int id)
         {
             var userId = _userManager.GetUserId(User);

@@ -46,7 +46,9 @@ namespace HealthMonitor.Controllers
         [Authorize]
         public async System.Threading.Tasks.Task<IActionResult> NutritionDetail(int id)
         {
-            var nhf = _context.NutritionHistory.SingleOrDefault(x => x.NutritionHistoryID == id);
+            var nhf = _context.NutritionHistory.SingleOrDefault(x => x.NutritionHistoryID == id && x.UserID == _userManager.GetUserId(User));
+            if (nhf == null)
+                return NotFound();
             var konzevm = new NutritionDetailViewModel(nhf);
 
             konzevm.CurrentUser = await _userManager.GetUserAsync(User);
@@ -56,9 +58,12 @@ namespace HealthMonitor.Controllers
 
         //Nutrition Delete
         [Authorize]
+        [HttpPost]
         public async System.Threading.Tasks.Task<IActionResult> NutritionDelete(int id)
         {
-            var nhf = _context.NutritionHistory.SingleOrDefault(x => x.NutritionHistoryID == id);
+            var nhf = _context.NutritionHistory.SingleOrDefault(x => x.NutritionHistoryID == id && x.UserID == _userManager.GetUserId(User));
+            if (nhf == null)
+                return NotFound();
 
             _context.Remove(nhf);
             await _context.SaveChangesAsync();
