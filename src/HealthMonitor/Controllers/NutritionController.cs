@@ -46,7 +46,8 @@ namespace HealthMonitor.Controllers
         [Authorize]
         public async System.Threading.Tasks.Task<IActionResult> NutritionDetail(int id)
         {
-            var nhf = _context.NutritionHistory.SingleOrDefault(x => x.NutritionHistoryID == id && x.UserID == _userManager.GetUserId(User));
+            var userId = _userManager.GetUserId(User);
+            var nhf = _context.NutritionHistory.SingleOrDefault(x => x.NutritionHistoryID == id && x.UserID == userId);
             if (nhf == null)
                 return NotFound();
             var konzevm = new NutritionDetailViewModel(nhf);
@@ -61,7 +62,8 @@ namespace HealthMonitor.Controllers
         [HttpPost]
         public async System.Threading.Tasks.Task<IActionResult> NutritionDelete(int id)
         {
-            var nhf = _context.NutritionHistory.SingleOrDefault(x => x.NutritionHistoryID == id && x.UserID == _userManager.GetUserId(User));
+            var userId = _userManager.GetUserId(User);
+            var nhf = _context.NutritionHistory.SingleOrDefault(x => x.NutritionHistoryID == id && x.UserID == userId);
             if (nhf == null)
                 return NotFound();
 
