@@ -171,7 +171,7 @@ namespace HealthMonitor.Controllers
             {
                 //Push to Database
                 var meal = new Food();
-                vm.CrerateFood(meal);
+                vm.CreateFood(meal);
                 _context.Add(meal);
                 await _context.SaveChangesAsync();
             }

@@ -26,7 +26,7 @@ namespace HealthMonitor.ViewModels.Nutrition
         public bool IsSuggestion { get; set; }
 
         // The new food stays unauthorized until it is approved
-        public void CrerateFood(Food food)
+        public void CreateFood(Food food)
         {
             food.Name = Name;
             food.Protein = Protein;
