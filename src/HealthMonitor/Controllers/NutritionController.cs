@@ -47,14 +47,14 @@ namespace HealthMonitor.Controllers
         public async System.Threading.Tasks.Task<IActionResult> NutritionDetail(int id)
         {
             var userId = _userManager.GetUserId(User);
-            var nhf = _context.NutritionHistory.SingleOrDefault(x => x.NutritionHistoryID == id && x.UserID == userId);
-            if (nhf == null)
+            var item = _context.NutritionHistory.SingleOrDefault(x => x.NutritionHistoryID == id && x.UserID == userId);
+            if (item == null)
                 return NotFound();
-            var konzevm = new NutritionDetailViewModel(nhf);
+            var vm = new NutritionDetailViewModel(item);
 
-            konzevm.CurrentUser = await _userManager.GetUserAsync(User);
+            vm.CurrentUser = await _userManager.GetUserAsync(User);
 
-            return View(konzevm);
+            return View(vm);
         }
 
         //Nutrition Delete
@@ -63,11 +63,11 @@ namespace HealthMonitor.Controllers
         public async System.Threading.Tasks.Task<IActionResult> NutritionDelete(int id)
         {
             var userId = _userManager.GetUserId(User);
-            var nhf = _context.NutritionHistory.SingleOrDefault(x => x.NutritionHistoryID == id && x.UserID == userId);
-            if (nhf == null)
+            var item = _context.NutritionHistory.SingleOrDefault(x => x.NutritionHistoryID == id && x.UserID == userId);
+            if (item == null)
                 return NotFound();
 
-            _context.Remove(nhf);
+            _context.Remove(item);
             await _context.SaveChangesAsync();
 
             var vm = new NutritionViewModel();
@@ -87,8 +87,8 @@ namespace HealthMonitor.Controllers
 
             for (int i = 0; i < 5; i++)
             {
-                var konz = _context.Meals.ToList();
-                var randomMeal = konz[rnd.Next(cnt)];
+                var meals = _context.Meals.ToList();
+                var randomMeal = meals[rnd.Next(cnt)];
 
                 var newItem = new NutritionHistoryItem
                 {
@@ -117,9 +117,9 @@ namespace HealthMonitor.Controllers
         [Authorize]
         public IActionResult NutritionCreate()
         {
-            var ankb = new NutritionCreateViewModel();
+            var vm = new NutritionCreateViewModel();
 
-            return View(ankb);
+            return View(vm);
         }
 
         //Add Nutrition
