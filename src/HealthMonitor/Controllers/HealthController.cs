@@ -89,22 +89,22 @@ namespace HealthMonitor.Controllers
             var random = new Random();
             for (int i = 0; i < 5; i++)
             {
-                var dignosticsHistoryItem = new DiagnosticsHistoryItem();
+                var diagnosticsHistoryItem = new DiagnosticsHistoryItem();
 
-                dignosticsHistoryItem.UserID = currentUser.Id;
-                dignosticsHistoryItem.CreatedBy = currentUser.Id;
-                dignosticsHistoryItem.Bmi = GetRandomDouble(25, 28, random);
-                dignosticsHistoryItem.BodyFat = GetRandomDouble(18, 20, random);
-                dignosticsHistoryItem.BodyMuscle = GetRandomDouble(20, 22, random);
-                dignosticsHistoryItem.EntryDate = DateTime.Now.AddDays(-1 - i);
-                dignosticsHistoryItem.Diastolic = Math.Round(GetRandomDouble(80, 85, random));
-                dignosticsHistoryItem.Systolic = Math.Round(GetRandomDouble(120, 130, random));
-                dignosticsHistoryItem.Temperature = GetRandomDouble(36, 37, random);
-                dignosticsHistoryItem.TimeSlept = GetRandomDouble(6, 8, random);
-                dignosticsHistoryItem.Weight = GetRandomDouble(75, 79, random);
-                dignosticsHistoryItem.Pulse = Math.Round(GetRandomDouble(70, 85, random));
+                diagnosticsHistoryItem.UserID = currentUser.Id;
+                diagnosticsHistoryItem.CreatedBy = currentUser.Id;
+                diagnosticsHistoryItem.Bmi = GetRandomDouble(25, 28, random);
+                diagnosticsHistoryItem.BodyFat = GetRandomDouble(18, 20, random);
+                diagnosticsHistoryItem.BodyMuscle = GetRandomDouble(20, 22, random);
+                diagnosticsHistoryItem.EntryDate = DateTime.Now.AddDays(-1 - i);
+                diagnosticsHistoryItem.Diastolic = Math.Round(GetRandomDouble(80, 85, random));
+                diagnosticsHistoryItem.Systolic = Math.Round(GetRandomDouble(120, 130, random));
+                diagnosticsHistoryItem.Temperature = GetRandomDouble(36, 37, random);
+                diagnosticsHistoryItem.TimeSlept = GetRandomDouble(6, 8, random);
+                diagnosticsHistoryItem.Weight = GetRandomDouble(75, 79, random);
+                diagnosticsHistoryItem.Pulse = Math.Round(GetRandomDouble(70, 85, random));
 
-                _context.Add(dignosticsHistoryItem);
+                _context.Add(diagnosticsHistoryItem);
                 await _context.SaveChangesAsync();
             }
 
