@@ -16,11 +16,11 @@ namespace HealthMonitor.Controllers
     public class NutritionController : Controller
     {
         private readonly ApplicationDbContext _context;
-        private SignInManager<HealthMonitor.Models.Identity.User> _signInManager;
-        private UserManager<HealthMonitor.Models.Identity.User> _userManager;
+        private SignInManager<User> _signInManager;
+        private UserManager<User> _userManager;
         public NutritionController(ApplicationDbContext context,
-            SignInManager<HealthMonitor.Models.Identity.User> signInManager,
-            UserManager<HealthMonitor.Models.Identity.User> userManager)
+            SignInManager<User> signInManager,
+            UserManager<User> userManager)
         {
             this._context = context;
             this._signInManager = signInManager;
@@ -33,7 +33,7 @@ namespace HealthMonitor.Controllers
         {
             var nvm = new NutritionViewModel();
             nvm.IsHistory = isHistory;
-            HealthMonitor.Models.Identity.User currentUser = await _userManager.GetUserAsync(User);
+            User currentUser = await _userManager.GetUserAsync(User);
 
             nvm.NutritionHistory = _context.NutritionHistory.Where(x => x.EntryDate.Date == DateTime.Now.Date && x.UserID == currentUser.Id).ToList();
             nvm.Meals = _context.Meals.Where(x => x.IsAuthorized).ToList();
@@ -81,7 +81,7 @@ namespace HealthMonitor.Controllers
         [Authorize]
         public async System.Threading.Tasks.Task<IActionResult> Generate()
         {
-            HealthMonitor.Models.Identity.User currentUser = await _userManager.GetUserAsync(User);
+            User currentUser = await _userManager.GetUserAsync(User);
             var cnt = _context.Meals.Count();
             var rnd = new Random();
 
@@ -127,7 +127,7 @@ namespace HealthMonitor.Controllers
         [HttpPost]
         public async System.Threading.Tasks.Task<IActionResult> AddNutrition(int id, double weight)
         {
-            HealthMonitor.Models.Identity.User currentUser = await _userManager.GetUserAsync(User);
+            User currentUser = await _userManager.GetUserAsync(User);
             var food = _context.Meals.SingleOrDefault(x => x.FoodID == id);
             
             var newItem = new NutritionHistoryItem
@@ -162,7 +162,7 @@ namespace HealthMonitor.Controllers
                 // Return back with validation errors
                 return View(vm);
             }
-            HealthMonitor.Models.Identity.User currentUser = await _userManager.GetUserAsync(User);
+            User currentUser = await _userManager.GetUserAsync(User);
 
             vm.CurrentUser = currentUser;
 
